@@ -1,0 +1,11 @@
+namespace Raylib.IO.Serial
+{
+    /// <summary>
+    /// Values are the letters themselves, so casting to char gives the code.
+    /// </summary>
+    public enum MiPanelLock
+    { 
+        Lock = 'L',
+        Unlock = 'U',
+    }
+}
