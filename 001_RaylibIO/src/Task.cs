@@ -26,7 +26,7 @@ namespace Raylib.IO
 	
 	public enum TerminationMode
 	{
-		None,
+		NoAction,
 		CloseThisInstance,
 		CloseOtherInstances,
 		KillOtherInstances

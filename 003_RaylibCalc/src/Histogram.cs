@@ -88,7 +88,7 @@ namespace Raylib.Calc
         /// </summary>
         public static void BuildHistogram(short[,] data, ref int[] histogram, int min, int max, out float interval)
         {
-            interval = (max - min) / (float)(histogram.Length + 1);
+            interval = (max - min) / (float)(histogram.Length - 1);
 
             for (int I = 0; I < histogram.Length; I++)
             {
@@ -99,13 +99,11 @@ namespace Raylib.Calc
             for (int y = 0; y <= data.GetUpperBound(1); y++)
                 for (int x = 0; x <= data.GetUpperBound(0); x++)
                 {
-                    // Buckets are (max - min) / (length + 1) wide and truncated, so with min 0,
-                    // max 100 and 9 buckets the width is 10; a value of 95 gives index 9 and is
-                    // dropped.
+                    // Buckets are (max - min) / (length - 1) wide and truncated, so with min 0,
+                    // max 100 and 11 buckets the width is 10; min falls in bucket 0 and max in
+                    // the last bucket.
                     int indexer = (int)((data[x, y] - min) / interval);
-                    // Only indexes below length - 1 are counted, so the last bucket always stays
-                    // zero and values at or near max are left out.
-                    if ((indexer >= 0 & indexer < maxHistogramm))
+                    if ((indexer >= 0 & indexer <= maxHistogramm))
                         histogram[indexer]++;
                 }
         }
