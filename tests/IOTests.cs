@@ -187,6 +187,9 @@ namespace Raylib.Tests
                 int shown = Dialogs.CloseWhileRunning(() => declined = Processes.NameInstancesRunning("sleep", true));
                 Assert.Equal(1, shown);
                 Assert.True(declined);
+                // Declining calls Application.Exit; its quit message is taken here, so it does not
+                // end the next modal box.
+                Application.DoEvents();
             }
             finally
             {

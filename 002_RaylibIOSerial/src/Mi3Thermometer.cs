@@ -221,9 +221,9 @@ public class Mi3Thermometer : System.ComponentModel.Component
 	/// </summary>
 	private void ProcessBurstStringContents()
 	{
-		// Drops the '!' and hands the rest to the temperature-burst parser. Completing the command
-		// and clearing the flag send later '!' lines to ProcessCmdAnswer again.
-		Frame.Remove (0, 1);
+		// The temperature-burst parser drops the leading '!' itself, as it drops the '~' of a
+		// burst line. Completing the command and clearing the flag send later '!' lines to
+		// ProcessCmdAnswer again.
 		parms.ProcessTempBurst(Frame.ToString());
         Frame.Length = 0;
 		recStatus = RecStatus.Ready;

@@ -1434,7 +1434,7 @@ namespace Raylib.IO.Serial
             try
             {
                 // Burst counter values are decimal here, so "111" is stored as 111.
-                box.bursttimer = Convert.ToInt32(ss.Substring(c.cmd.Length));            
+                box.burstcounter = Convert.ToInt32(ss.Substring(c.cmd.Length));            
             }
             catch (Exception)
             {
@@ -1448,8 +1448,9 @@ namespace Raylib.IO.Serial
             ss = ss.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
             try
             {
-                // This is parsed as hexadecimal, so "100" stores 256 and "64" stores 100.
-                box.burstcounter = Convert.ToInt32(ss.Substring(c.cmd.Length), 16);
+                // The burst timer is parsed as hexadecimal, so "100" stores 256 and "64" stores
+                // 100.
+                box.bursttimer = Convert.ToInt32(ss.Substring(c.cmd.Length), 16);
             }
             catch (Exception)
             {
