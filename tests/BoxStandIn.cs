@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -10,7 +11,7 @@ namespace Raylib.Tests
 {
     /// <summary>
     /// Starts the MI3 box stand-in of stubs/ for one test, over TCP on 127.0.0.1 or over a serial
-    /// link of two pseudo-terminals joined by socat, from its state file and the given extra lines.
+    /// link of two pseudo-terminals joined by socat, from its state file changed by the given lines.
     /// </summary>
     sealed class BoxStandIn : IDisposable
     {
@@ -58,8 +59,14 @@ namespace Raylib.Tests
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             string state = Path.Combine(Dir, "box.state");
-            File.WriteAllLines(state, File.ReadAllLines(Path.Combine(bin, "mi3box.state")));
-            File.AppendAllLines(state, extra);
+            // A line KEY=VALUE adds or overrides a key, a bare KEY removes it.
+            List<string> lines = new List<string>(File.ReadAllLines(Path.Combine(bin, "mi3box.state")));
+            foreach (string line in extra)
+                if (line.Contains("="))
+                    lines.Add(line);
+                else
+                    lines.RemoveAll(l => l.StartsWith(line + "="));
+            File.WriteAllLines(state, lines);
             box = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "Mi3Box.exe") + "\" " + args + " --state \"" + state + "\"")
             { UseShellExecute = false, RedirectStandardOutput = true });
             box.StandardOutput.ReadLine();

@@ -11,13 +11,9 @@ using Xunit;
 
 namespace Raylib.Tests
 {
-    public class IOTests : IDisposable
+    public class IOTests : TempFolder
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "raylib_io_" + Guid.NewGuid().ToString("N"));
-
-        public IOTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { Files.SetDirectoryReadWrite(dir); Directory.Delete(dir, true); }
-        private string F(string name) { return Path.Combine(dir, name); }
+        public override void Dispose() { Files.SetDirectoryReadWrite(dir); base.Dispose(); }
 
         private static Form BuildForm(ToolTip tip)
         {

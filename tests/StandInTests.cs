@@ -8,13 +8,8 @@ using Xunit;
 
 namespace Raylib.Tests
 {
-    public class StandInTests : IDisposable
+    public class StandInTests : TempFolder
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "raylib_stubs_" + Guid.NewGuid().ToString("N"));
-
-        public StandInTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { Directory.Delete(dir, true); }
-        private string F(string name) { return Path.Combine(dir, name); }
 
         [Fact]
         public void IniFileTypedReadWrite()

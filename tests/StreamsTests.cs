@@ -6,13 +6,8 @@ using Xunit;
 
 namespace Raylib.Tests
 {
-    public class StreamsTests : IDisposable
+    public class StreamsTests : TempFolder
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "raylib_streams_" + Guid.NewGuid().ToString("N"));
-
-        public StreamsTests() { Directory.CreateDirectory(dir); }
-        public void Dispose() { Directory.Delete(dir, true); }
-        private string F(string name) { return Path.Combine(dir, name); }
 
         [Fact]
         public void BinaryBuffersStreamsAndFiles()
