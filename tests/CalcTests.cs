@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using Raylib.Calc;
 using Xunit;
 
@@ -57,7 +58,7 @@ namespace Raylib.Tests
 
             int[] h = new int[11];
             Histogram.BuildHistogram(data, ref h);
-            Assert.Equal(6, Sum(h));
+            Assert.Equal(6, h.Sum());
             Assert.Equal(1, h[0]);
             Assert.Equal(1, h[10]);
 
@@ -79,13 +80,6 @@ namespace Raylib.Tests
             Histogram.BuildHistogram(data, ref h, 0, 10, out interval);
             Assert.Equal(5f, interval);
             Assert.Equal(new[] { 1, 1, 1 }, h);
-        }
-
-        private static int Sum(int[] a)
-        {
-            int s = 0;
-            foreach (int v in a) s += v;
-            return s;
         }
 
         [Fact]

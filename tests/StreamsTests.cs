@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using Raylib.IO;
 using Xunit;
 
@@ -117,7 +118,7 @@ namespace Raylib.Tests
             s.LittleEndian = true;
             s.WriteUint(0xFFFFFFFE);
             s.WriteUlong(0x0102030405060708UL);
-            Assert.Equal(new byte[] { 0x34, 0x12, 1, 2, 3, 4 }, Head(s, 6));
+            Assert.Equal(new byte[] { 0x34, 0x12, 1, 2, 3, 4 }, s.ToArray().Take(6).ToArray());
 
             s.Position = 0;
             Assert.Equal(0x1234, s.ReadShort());
@@ -191,13 +192,6 @@ namespace Raylib.Tests
             s.WriteInt(10);
             s.Position = 0;
             Assert.Throws<ReadBeyondLengthException>(() => s.ReadBytes());
-        }
-
-        private static byte[] Head(MemoryStream s, int n)
-        {
-            byte[] b = new byte[n];
-            Array.Copy(s.ToArray(), b, n);
-            return b;
         }
     }
 }
