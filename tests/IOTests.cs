@@ -83,6 +83,16 @@ namespace Raylib.Tests
             Assert.Equal("1", lang.LoadLanguage("Other", "keep", "x"));
             Assert.Equal("x", lang.LoadLanguage("Other", "missing", "x"));
             Assert.Equal("x", lang.LoadLanguage("Nothing", "keep", "x"));
+
+            // A blank line between two sections: the new key goes in ahead of it.
+            File.WriteAllLines(file, new[] { "[Main]", "lblName=Name", "", "[Other]", "x=1" });
+            using (Form form = new Form { Name = "Main" })
+            {
+                form.Controls.Add(new Label { Name = "lblName", Text = "Name" });
+                form.Controls.Add(new Button { Name = "btnOk", Text = "OK" });
+                lang.WriteControlLanguage("Main", form, null);
+            }
+            Assert.Equal(new[] { "[Main]", "lblName=Name", "btnOk=OK", "", "[Other]", "x=1" }, File.ReadAllLines(file));
         }
 
         [Fact]

@@ -256,7 +256,7 @@ namespace Raylib.IO
                     // Reaching the next header means the key is new to this section. The entry
                     // goes in before the line above that header, which keeps a blank separator
                     // line ahead of the next section.
-                    if (((string)al[i])[0] == '[')
+                    if (((string)al[i]).StartsWith("["))
                     {
                         al.Insert(i - 1, Name + '=' + Text);
                         done = true;
