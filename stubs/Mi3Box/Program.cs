@@ -95,6 +95,7 @@ class Mi3Box
                         send(Get("%B") == "A" ? "!~" + Get("1%ADT") + " " + Get("1%ADA") : "~" + BurstContents());
                 }
                 catch (IOException) { open = false; }
+                catch (ObjectDisposedException) { open = false; }
             }
         });
         bursts.IsBackground = true;

@@ -1,12 +1,12 @@
+// Stand-in for the WMI ManagementObject that Raylib.IO's Files reads on Windows.
 using System.IO;
 using System.Text.RegularExpressions;
 
 namespace System.Management
 {
     /// <summary>
-    /// Stand-in for the WMI ManagementObject that Raylib.IO's Files reads on Windows. It knows only
-    /// win32_logicaldisk.deviceid="X:", answered from the real file system: drive C is the root file
-    /// system, and any other drive is not found, as WMI reports for a missing drive.
+    /// It knows only win32_logicaldisk.deviceid="X:", answered from the real file system: drive C is
+    /// the root file system, and any other drive is not found, as WMI reports for a missing drive.
     /// </summary>
     public class ManagementObject
     {
