@@ -93,6 +93,18 @@ namespace Raylib.Tests
                 lang.WriteControlLanguage("Main", form, null);
             }
             Assert.Equal(new[] { "[Main]", "lblName=Name", "btnOk=OK", "", "[Other]", "x=1" }, File.ReadAllLines(file));
+
+            // A separator in a context menu is passed over, and so is a line without '='.
+            using (ContextMenuStrip context = new ContextMenuStrip { Name = "ctx" })
+            {
+                context.Items.Add(new ToolStripMenuItem("Copy") { Name = "mnuCopy" });
+                context.Items.Add(new ToolStripSeparator());
+                lang.WriteControlLanguage("Menu", context, null);
+                Assert.Contains("mnuCopy=Copy", File.ReadAllLines(file));
+                File.WriteAllLines(file, new[] { "[Menu]", "; edited", "mnuCopy=Kopieren" });
+                lang.LoadControlLanguage("Menu", context, null);
+                Assert.Equal("Kopieren", context.Items[0].Text);
+            }
         }
 
         [Fact]
@@ -151,6 +163,9 @@ namespace Raylib.Tests
             List<DatedString> alarms = log.GetEvents(new DateTime(2024, 3, 1), new DateTime(2024, 3, 2), EvtLogger.EventType.Alarm | EvtLogger.EventType.SystemEvent);
             Assert.Equal(new[] { "start", "overheat" }, alarms.ConvertAll(d => d.value).ToArray());
             Assert.Single(log.GetEvents(new DateTime(2024, 3, 2), new DateTime(2024, 3, 9), EvtLogger.EventType.Alarm));
+            // A start with a time part keeps its own day; '|' stays in a message, a line break becomes a space.
+            log.Log(EvtLogger.EventType.Alarm, day1.AddHours(2), "a|b\r\nc");
+            Assert.Equal(new[] { "a|b c" }, log.GetEvents(day1, day1.AddHours(12), EvtLogger.EventType.Alarm).ConvertAll(d => d.value).ToArray());
             Assert.Equal(new DateTime(2024, 3, 1), new EvtLogger(logDir).OldestFileDate);
         }
 

@@ -19,6 +19,12 @@ namespace Raylib.Tests
             Assert.Equal(data, Streams.FileToBuffer(F("a.bin")));
             Assert.Equal(data, Streams.FileToMemoryStream(F("a.bin")).ToArray());
             Assert.Equal(data, Streams.FileToExtMemoryStream(F("a.bin")).ToArray());
+            // A file that another holds open for reading only can still be read.
+            using (new FileStream(F("a.bin"), FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal(data, Streams.FileToBuffer(F("a.bin")));
+                Assert.Equal(data, Streams.FileToExtMemoryStream(F("a.bin")).ToArray());
+            }
             Assert.Equal(data, Streams.StreamToMemoryStream(new MemoryStream(data)).ToArray());
             ExtMemStream ems = Streams.StreamToExtMemoryStream(new MemoryStream(data));
             Assert.Equal(0, ems.Position);
@@ -45,6 +51,7 @@ namespace Raylib.Tests
                 ":0400100001020304E2",
                 "; comment",
                 ":02000000AABB99",
+                ":020000040000FA",
                 ":00000001FF" });
             MemoryStream image = Streams.HexFileToMemoryStream(F("fw.hex"));
             byte[] b = image.ToArray();
@@ -133,6 +140,13 @@ namespace Raylib.Tests
             Assert.Throws<ReadBeyondLengthException>(() => s.ReadByte());
             s.UseReadBeyondException = false;
             Assert.Equal(-1, s.ReadByte());
+
+            // Over a caller's buffer the indexer and ClearBuffer work on the stream's own bytes.
+            byte[] raw = { 9, 1, 2, 3 };
+            ExtMemStream part = new ExtMemStream(raw, 1, 3);
+            Assert.Equal(2, part[1]);
+            part.ClearBuffer();
+            Assert.Equal(new byte[] { 9, 0, 0, 0 }, raw);
         }
 
         [Fact]

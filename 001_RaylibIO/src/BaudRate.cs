@@ -1,7 +1,8 @@
 namespace Raylib.IO
 {
 	/// <summary>
-	/// Values are bits per second, sized for the uint DCB.BaudRate field.
+	/// Values are bits per second, sized for the uint DCB.BaudRate field. CBR_230000 and CBR_468000
+	/// keep their names for callers and select the standard rates 230400 and 460800.
 	/// </summary>
 	public enum BaudRate
 	{
@@ -20,9 +21,9 @@ namespace Raylib.IO
 		CBR_57600 = 57600,
 		CBR_115200 = 115200, 
 		CBR_128000 = 128000,
-		CBR_230000 = 230000,
+		CBR_230000 = 230400,
 		CBR_256000 = 256000,
-		CBR_468000 = 468000,
+		CBR_468000 = 460800,
 		CBR_921600 = 921600
 	}
 }

@@ -73,10 +73,10 @@ namespace Raylib.IO
 
 			try
 			{
-				// need to make sure these never collide with field separator
+				// Line breaks become spaces so that each event stays one line of the file.
 				String s = String.Format("{0}{1}{2}{3}{4}",
 					(int) et, fieldSep[0], evtTime.ToBinary(), fieldSep[0], evtString
-				);
+				).Replace("\r\n", " ").Replace('\r', ' ').Replace('\n', ' ');
 				tw.WriteLine(s);
 			}
 			finally
@@ -102,13 +102,13 @@ namespace Raylib.IO
 					tr = TextReader.Synchronized(sr);
 					while (tr.Peek() >= 0)
 					{
-						fields = tr.ReadLine().Split(fieldSep);
+						fields = tr.ReadLine().Split(fieldSep, 3);
 						EventType et = (EventType) int.Parse(fields[0]);
 						// Any shared bit selects the line; passing None matches nothing.
 						if ((et & eventTypes) > 0)
 						{
-							// Text after a second '|' in the message is lost, since only fields[2]
-							// is kept.
+							// The message is everything after the second '|', so it may hold '|'
+							// itself.
 							result.Add(new DatedString(DateTime.FromBinary(long.Parse(fields[1])), fields[2]));
 						}
 					}
@@ -132,12 +132,12 @@ namespace Raylib.IO
 		{
 			// With no files, or only newer ones, the answer is the current time.
 			DateTime result = DateTime.Now;
-			String[] fileNames = Directory.GetFiles(logDir);
+			String[] fileNames = Directory.GetFiles(logDir, "????_??_??" + logExt);
 			DateTime dt;
 			foreach (String s in fileNames)
 			{
-				// Every file in logDir must parse as yyyy_MM_dd; any other name makes int.Parse
-				// throw.
+				// Only names shaped like yyyy_MM_dd.log are listed, so other files in logDir are
+				// passed over.
 				dt = DateFromFileName(s);
 				result = (dt < result) ? dt : result;
 			}
@@ -146,16 +146,16 @@ namespace Raylib.IO
 
 		private List<String> filesBetweenDates(DateTime startDate, DateTime endDate)
 		{
-			String[] fileNames = Directory.GetFiles(logDir);
+			String[] fileNames = Directory.GetFiles(logDir, "????_??_??" + logExt);
 			DateTime dt;
 
 			List<String> result = new List<String>();
 			foreach (String s in fileNames)
 			{
 				dt = DateFromFileName(s);
-				// File dates are midnight, so an endDate with a time part still includes that
-				// day's file, while a startDate with a time part skips its own day.
-				if (dt >= startDate && dt <= endDate)
+				// File dates are midnight, so the start is taken at its day; a start or end date
+				// with a time part still includes that day's file.
+				if (dt >= startDate.Date && dt <= endDate)
 				{
 					result.Add(s);
 				}

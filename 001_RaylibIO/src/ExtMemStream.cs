@@ -66,13 +66,16 @@ namespace Raylib.IO
 
 		public Object Tag;
 
+		// Where the stream's data starts in a caller's buffer, for the indexer and ClearBuffer.
+		private Int32 origin;
+
 		#region Constructors
 		public ExtMemStream() : base()
 		{
 			// Buffer-backed constructors keep their data; the others start empty.
 			this.Initialize(true);
 		}
-		public ExtMemStream(Byte[] buffer) : base(buffer)
+		public ExtMemStream(Byte[] buffer) : base(buffer, 0, buffer.Length, true, true)
 		{
 			this.Initialize(false);
 		}
@@ -80,16 +83,18 @@ namespace Raylib.IO
 		{
 			this.Initialize(true);
 		}
-		public ExtMemStream(Byte[] buffer, Boolean writable) : base(buffer, writable)
+		public ExtMemStream(Byte[] buffer, Boolean writable) : base(buffer, 0, buffer.Length, writable, true)
 		{
 			this.Initialize(false);
 		}
-		public ExtMemStream(Byte[] buffer, Int32 index, Int32 count) : base(buffer, index, count)
+		public ExtMemStream(Byte[] buffer, Int32 index, Int32 count) : base(buffer, index, count, true, true)
 		{
+			this.origin = index;
 			this.Initialize(false);
 		}
-		public ExtMemStream(Byte[] buffer, Int32 index, Int32 count, Boolean writable) : base(buffer, index, count, writable)
+		public ExtMemStream(Byte[] buffer, Int32 index, Int32 count, Boolean writable) : base(buffer, index, count, writable, true)
 		{
+			this.origin = index;
 			this.Initialize(false);
 		}
 		#endregion
@@ -114,7 +119,7 @@ namespace Raylib.IO
 			// Zeroes only the first Length bytes; capacity beyond that is untouched.
 			Byte[] Buffer = this.GetBuffer();
 			for (int i = 0; i < this.Length; i++)
-				Buffer[i] = 0;
+				Buffer[origin + i] = 0;
 			this.Clear();
 		}
 
@@ -670,7 +675,7 @@ namespace Raylib.IO
 		{
 			String Str = "";
 			// Two bytes per char; the loop index only stops it once the data ends.
-			for (long i = this.Position; i < this.Length; i++)
+			for (long i = this.Position; i < this.Length; i += 2)
 			{
 				UInt16 Chr = this.ReadUshort();
 				if (Chr <= 0) break;
@@ -682,7 +687,7 @@ namespace Raylib.IO
 		public String ReadStrCtrlToHex()
 		{
 			String Str = "";
-			for (long i = this.Position; i < this.Length; i++)
+			for (long i = this.Position; i < this.Length; i += 2)
 			{
 				UInt16 Chr = this.ReadUshort();
 				if (Chr == 0) break;
@@ -1140,13 +1145,13 @@ namespace Raylib.IO
 		{
 			// Indexes the raw buffer, which may hold capacity past Length; writes here do not
 			// change Length or Position.
-			get { return this.GetBuffer()[idx]; }
-			set { this.GetBuffer()[idx] = value; }
+			get { return this.GetBuffer()[origin + idx]; }
+			set { this.GetBuffer()[origin + idx] = value; }
 		}
 		public byte this[UInt32 idx]
 		{
-			get { return this.GetBuffer()[idx]; }
-			set { this.GetBuffer()[idx] = value; }
+			get { return this.GetBuffer()[origin + idx]; }
+			set { this.GetBuffer()[origin + idx] = value; }
 		}
 		#endregion
 	}

@@ -171,8 +171,8 @@ namespace Raylib.IO
                 ds = Directory.GetAccessControl(Path);
 
 
-                // ContainerInherit with InheritOnly makes the rule apply to subfolders but not to
-                // this folder itself. Files are not covered by it.
+                // ContainerInherit and ObjectInherit without propagation flags make the rule
+                // apply to this folder, its subfolders and its files.
                 ds.AddAccessRule(new FileSystemAccessRule("Everyone",
                     FileSystemRights.ReadData |
                     FileSystemRights.WriteData |
@@ -184,8 +184,8 @@ namespace Raylib.IO
                     FileSystemRights.WriteAttributes |
                     FileSystemRights.Delete |
                     FileSystemRights.ReadPermissions,
-                    InheritanceFlags.ContainerInherit,
-                    PropagationFlags.InheritOnly,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                    PropagationFlags.None,
                     AccessControlType.Allow));
 
 

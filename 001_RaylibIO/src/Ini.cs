@@ -220,6 +220,8 @@ namespace Raylib.IO
                 while ((s = tr.ReadLine()) != null && s != "" && s[0] != '[')
                 {
                     p = s.IndexOf('=');
+                    // A line without '=' holds no entry and is passed over.
+                    if (p < 0) continue;
                     t = s.Substring(0, p);
                     if (aName == t)
                     {
@@ -467,9 +469,10 @@ namespace Raylib.IO
                 {
                     for (int i = 0; i < ((MenuStrip)ctrl).Items.Count; i++)
                     {
-                        // Every top-level item is cast to ToolStripMenuItem, so any other item
-                        // type on a MenuStrip throws InvalidCastException.
-                        WriteToolStripMenuItem(al, (ToolStripMenuItem)((MenuStrip)ctrl).Items[i], Section);
+                        // Only menu items are written; separators and other item types are passed
+                        // over.
+                        if (((MenuStrip)ctrl).Items[i].GetType() == typeof(ToolStripMenuItem))
+                            WriteToolStripMenuItem(al, (ToolStripMenuItem)((MenuStrip)ctrl).Items[i], Section);
                     }
                 }
             }
@@ -503,7 +506,8 @@ namespace Raylib.IO
                 {
                     for (int i = 0; i < ((ContextMenuStrip)ctrl).Items.Count; i++)
                     {
-                        WriteToolStripMenuItem(al, (ToolStripMenuItem)((ContextMenuStrip)ctrl).Items[i], Section);
+                        if (((ContextMenuStrip)ctrl).Items[i].GetType() == typeof(ToolStripMenuItem))
+                            WriteToolStripMenuItem(al, (ToolStripMenuItem)((ContextMenuStrip)ctrl).Items[i], Section);
                     }
                 }
             }
@@ -592,7 +596,8 @@ namespace Raylib.IO
                 {
                     for (int i = 0; i < ((MenuStrip)ctrl).Items.Count; i++)
                     {
-                        ReadToolStripMenuItem((ToolStripMenuItem)((MenuStrip)ctrl).Items[i], Section);
+                        if (((MenuStrip)ctrl).Items[i].GetType() == typeof(ToolStripMenuItem))
+                            ReadToolStripMenuItem((ToolStripMenuItem)((MenuStrip)ctrl).Items[i], Section);
                     }
                 }
             if (ctrl.GetType() == typeof(ContextMenuStrip))
@@ -601,7 +606,8 @@ namespace Raylib.IO
                 {
                     for (int i = 0; i < ((ContextMenuStrip)ctrl).Items.Count; i++)
                     {
-                        this.ReadToolStripMenuItem((ToolStripMenuItem)((ContextMenuStrip)ctrl).Items[i], Section);
+                        if (((ContextMenuStrip)ctrl).Items[i].GetType() == typeof(ToolStripMenuItem))
+                            this.ReadToolStripMenuItem((ToolStripMenuItem)((ContextMenuStrip)ctrl).Items[i], Section);
                     }
                 }
             }

@@ -142,7 +142,7 @@ public class LogFile : ILog {
 
       if ( TimeAbsolute ) {  // -> write time as absolute DatTime value
         if ( IncludeDate ) TW.Write ( now.ToShortDateString() + " " ) ;
-        TW.Write ( now.ToString ( "hh:mm:ss,fff" )+" " );
+        TW.Write ( now.ToString ( "HH:mm:ss,fff" )+" " );
         }
       else LogStream.Write ( DifferenceMillisecValue.ToString("000000.0000")+" " );
 

@@ -70,9 +70,8 @@ public class Processes {
       else if ( Mode == TerminationMode.CloseOtherInstances ) {
         // Close All other instances:
         for ( int i = 0; i < Prcs.Length ; i++ ) {
-          // Process.Close only releases this component's handle and does not end the other
-          // process, yet the result is still reported as single.
-          if ( Prcs[i].Id != ActualProcess.Id && !Prcs[i].HasExited ) Prcs [ i ].Close ( ) ; }
+          // CloseMainWindow asks the other instance to close through its main window.
+          if ( Prcs[i].Id != ActualProcess.Id && !Prcs[i].HasExited ) Prcs [ i ].CloseMainWindow ( ) ; }
         multi = false;
         }
       }

@@ -60,7 +60,8 @@ namespace Raylib.IO {
       }
     public static float Load ( string key, string valueName, float defaultValue ) {
       object aValue = Registry.GetValue ( key, valueName, defaultValue ) ;
-      if ( aValue != null ) return ( Convert.ToSingle ( aValue ) );
+      if ( aValue != null ) return ( Convert.ToSingle ( aValue.ToString ( ).Replace ( ".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator )
+        .Replace ( ",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) ) );
       return ( defaultValue );
       }
 
@@ -71,9 +72,9 @@ namespace Raylib.IO {
       object aValue = Registry.GetValue ( key, valueName, defaultValue ) ;
       if ( aValue != null ) {
         string s = aValue.ToString ( );
-        // Commas are turned into the current decimal separator so values written under a
-        // comma-decimal culture can be read under another.
-        s = s.Replace (",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) ;
+        // Points and commas are turned into the current decimal separator so values written
+        // under a point- or comma-decimal culture can be read under another.
+        s = s.Replace (".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ).Replace (",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) ;
         double d = Convert.ToDouble ( s );
         return ( d );
         }

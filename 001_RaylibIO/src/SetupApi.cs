@@ -12,7 +12,7 @@ namespace Raylib.IO
 		public int cbSize;
 		public Guid InterfaceClassGuid;
 		public int Flags;
-		public int Reserved;
+		public IntPtr Reserved;
 	}
 
 	[StructLayout (LayoutKind.Sequential, CharSet = CharSet.Auto)]
@@ -37,6 +37,6 @@ namespace Raylib.IO
 		public int cbSize;
 		public Guid ClassGuid;
 		public int DevInst;
-		public int Reserved;
+		public IntPtr Reserved;
 	}
 }

@@ -38,7 +38,7 @@ namespace Raylib.IO
 			FileStream fil;
 
 			// Read file to memory, must be Int32 to work with .NET architecture
-			fil=new System.IO.FileStream(FileName,System.IO.FileMode.Open,System.IO.FileAccess.ReadWrite);
+			fil=new System.IO.FileStream(FileName,System.IO.FileMode.Open,System.IO.FileAccess.Read);
 			// The cast to Int32 limits files to under 2 GB; a single Read is trusted to fill the
 			// whole buffer.
 			Buffer=new byte [(Int32)fil.Length];
@@ -125,7 +125,7 @@ namespace Raylib.IO
 			FileStream FS;
 
 			// Open the file, must be Int32 casting to work with .NET architecture
-			FS=new System.IO.FileStream(FileName,System.IO.FileMode.Open,System.IO.FileAccess.ReadWrite);
+			FS=new System.IO.FileStream(FileName,System.IO.FileMode.Open,System.IO.FileAccess.Read);
 
 			// Pump all the bytes into our memory stream
 			EMS.SetLength((Int32)FS.Length);
@@ -246,10 +246,10 @@ namespace Raylib.IO
 					// Characters 1-2 hold the data byte count; zero-length records such as
 					// end-of-file are ignored.
 					BytesToWrite=Conversions.HexStrToInt(text.Substring(1,2));
-					if (BytesToWrite>0)
+					if (BytesToWrite>0 && text.Substring(7,2)=="00")
 					{
-						// Characters 3-6 hold the 16-bit load address; the record type at 7-8 is
-						// not checked, so any record with data is written at its address.
+						// Characters 3-6 hold the 16-bit load address; only data records (type 00
+						// at 7-8) are written, so address records do not land at offset 0.
 						Adr=Conversions.HexStrToInt(text.Substring(3,4));
 						// No extended address records are applied, so addresses are taken as the
 						// 16-bit field only, 0 to 65535.
@@ -695,8 +695,9 @@ namespace Raylib.IO
         /// </summary>
         public static int[,] READPRNtoInt(string FileName)
         {
-            // This reader opens the file before the dimension check and is not used afterwards.
+            // This reader is not used; it is closed at once so the file is not held open.
             StreamReader fil = new StreamReader(FileName);
+            fil.Close();
             int Cols, Rows;
             if (!READPRNgetDimensions(FileName, out Rows, out Cols))
                 return null;
@@ -750,6 +751,7 @@ namespace Raylib.IO
         public static uint[,] READPRNtoUint(string FileName)
         {
             StreamReader fil = new StreamReader(FileName);
+            fil.Close();
             int Cols, Rows;
             if (!READPRNgetDimensions(FileName, out Rows, out Cols))
                 return null;
@@ -803,6 +805,7 @@ namespace Raylib.IO
         public static short[,] READPRNtoShort(string FileName)
         {
             StreamReader fil = new StreamReader(FileName);
+            fil.Close();
             int Cols, Rows;
             if (!READPRNgetDimensions(FileName, out Rows, out Cols))
                 return null;
@@ -856,6 +859,7 @@ namespace Raylib.IO
         public static ushort[,] READPRNtoUshort(string FileName)
         {
             StreamReader fil = new StreamReader(FileName);
+            fil.Close();
             int Cols, Rows;
             if (!READPRNgetDimensions(FileName, out Rows, out Cols))
                 return null;
