@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -37,6 +38,21 @@ namespace Raylib.Tests
                 Assert.Equal(111, mi.burstcounter());
                 Assert.Equal(0x64, mi.burstTimer());
                 Assert.Contains("Tx: ?XU", File.ReadAllText(Path.Combine(box.Dir, "mi.log")));
+
+                // A fractional log interval goes out and comes back with a point under a comma culture.
+                mi.ReceiveWithoutEvent = true;
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    mi.LogInterval = 0.5;
+                    Assert.Equal(0.5, mi.LogInterval);
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+                Assert.Contains("Tx: DLI=0.5", File.ReadAllText(Path.Combine(box.Dir, "mi.log")));
                 mi.Open = false;
                 Assert.False(mi.Open);
             }
@@ -147,6 +163,40 @@ namespace Raylib.Tests
         }
 
         [Fact]
+        public void MultidropAnswerOfAnotherAddressIsDropped()
+        {
+            TcpListener bus = new TcpListener(IPAddress.Loopback, 0);
+            bus.Start();
+            Thread boxes = new Thread(() =>
+            {
+                using (TcpClient c = bus.AcceptTcpClient())
+                using (StreamReader r = new StreamReader(c.GetStream()))
+                using (StreamWriter w = new StreamWriter(c.GetStream()) { AutoFlush = true })
+                {
+                    // Box 2 answers first on the shared line, then box 1.
+                    if (r.ReadLine() == "001?XU")
+                        w.Write("002!XUOVEN\r\n001!XUMI3\r\n");
+                    r.ReadLine();
+                }
+            });
+            boxes.IsBackground = true;
+            boxes.Start();
+            string log = Path.GetTempFileName();
+            using (Mi3Thermometer mi = new Mi3Thermometer(log, Mi3Thermometer.MI3InterfaceKind.Ethernet))
+            {
+                mi.ShowMsgBoxExceptions = false;
+                mi.IPAddress = "127.0.0.1";
+                mi.Port = ((IPEndPoint)bus.LocalEndpoint).Port.ToString();
+                mi.Address = 1;
+                mi.Open = true;
+                Assert.Equal("MI3", mi.UnitIdentifier);
+                mi.Open = false;
+            }
+            bus.Stop();
+            File.Delete(log);
+        }
+
+        [Fact]
         public void TemperatureAndAdcBurstsAndBurstStringContents()
         {
             using (BoxStandIn box = BoxStandIn.Tcp("BS=20000"))
@@ -200,6 +250,11 @@ namespace Raylib.Tests
             Assert.Equal(26.9, p.heads[2].tint);
             Assert.Equal(9999, p.heads[1].tobj);
             Assert.Equal(MiTempUnits.degreeF, p.box.tempUnit);
+            // An answer to ?X$ in temperature burst mode: each token after the command goes to its head.
+            Assert.True(p.ProcessAnswer("%BT"));
+            Assert.True(p.ProcessAnswer("X$1T0540.5 2I024.7"));
+            Assert.Equal(540.5, p.heads[0].tobj);
+            Assert.Equal(24.7, p.heads[1].tint);
             Assert.True(p.ProcessAnswer("2E0.954"));
             Assert.Equal(0.954, p.heads[1].emissivity);
             Assert.True(p.ProcessAnswer("Z111"));

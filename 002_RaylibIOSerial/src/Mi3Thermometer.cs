@@ -361,10 +361,13 @@ public class Mi3Thermometer : System.ComponentModel.Component
 			{
 				int frameAddress = Convert.ToInt32(Frame.ToString().Substring(0, 3));
 				Frame.Remove(0, 3);
-				// A line for another address is not processed, so a waiting command keeps waiting
-				// for its own answer or its timeout.
+				// A line for another address is dropped unprocessed, so a waiting command keeps
+				// waiting for its own answer or its timeout.
 				if (frameAddress != address)
+				{
+					Frame.Length = 0;
 					return;
+				}
 			}
 
 		    // '!' is a positive answer and '*' an error answer. 'T' and '~' are temperature
@@ -2837,7 +2840,7 @@ public class Mi3Thermometer : System.ComponentModel.Component
         set
         {
             cmdLetter = "DLI";
-            this.SendCmd(String.Format("DLI={0}", (double) value));
+            this.SendCmd(String.Format("DLI={0}", (double) value).Replace(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator, "."));
         }
     }
 

@@ -883,9 +883,8 @@ namespace Raylib.IO.Serial
 
         private void Handle_DLI(cmdEntry c, string frame)
         {
-            // This parses with the current culture and no separator swap. The example reply "1"
-            // works under any culture.
-            box.loginterval = Convert.ToDouble(frame.Substring(c.cmd.Length));
+            // The box sends a point, which is swapped for the current culture's separator.
+            box.loginterval = Convert.ToDouble(frame.Substring(c.cmd.Length).Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator));
         }
 
         private void Handle_KB(cmdEntry c, string frame)
@@ -1195,12 +1194,12 @@ namespace Raylib.IO.Serial
         {
             // This only acts while the burst mode is Temperature, which the %BT reply sets and the
             // %BA reply clears. In any other mode the line is ignored. In Temperature mode each
-            // space-separated token goes back through ProcessAnswer, so each token carries its own
-            // head address prefix.
+            // space-separated token after the command goes back through ProcessAnswer, so each
+            // token carries its own head address prefix.
             switch (box.burstMode)
             {
                 case MiBurstModes.Temperature:
-                    string[] ta = frame.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);                   
+                    string[] ta = frame.Substring(c.cmd.Length).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);                   
                     for (int i=0; i < ta.GetLength(0); i++)
                     {
                         // RemoveEmptyEntries already drops empty tokens, so this check never skips
