@@ -198,9 +198,12 @@ namespace Raylib.Tests
             ones.Add(new Planck.DoublePoint { x = 7, y = 1 });
             ones.Add(new Planck.DoublePoint { x = 15, y = 1 });
             double band = Planck.Integral(0, 8, 14, 25, 600);
-            Assert.Equal(band, Planck.Integral(0.5, 8, 14, 25, 600, ones), 15);
-            // Half the filter shifted out of the table leaves less signal.
-            Assert.True(Planck.PlanckCalc(4, 8, 14, 25, 600, Table(7, 15, 1.0)) < band * 1E12);
+            // Shifts are in nm: 500 nm keeps the band inside the tables, 4000 nm moves half the
+            // filter out of its table and leaves less signal.
+            Assert.Equal(band, Planck.Integral(500, 8, 14, 25, 600, ones), 15);
+            Assert.Equal(1, Planck.PlanckCalc(500, 8, 14, 25, 600, Table(7, 15, 1.0)) / (band * 1E12), 6);
+            Assert.Equal(1, Planck.Planck_Det(500, 500, 8, 14, 25, 600, Table(7, 15, 1.0), Table(7, 15, 1.0)) / (band * 1E12), 6);
+            Assert.True(Planck.PlanckCalc(4000, 8, 14, 25, 600, Table(7, 15, 1.0)) < band * 1E12);
         }
 
         [Fact]
@@ -267,6 +270,17 @@ namespace Raylib.Tests
             Assert.Equal(2.0, Statistics.CalcStdDev(new double[,] { { 4, 8 } }, 6.0));
             Assert.Equal(2.0, Statistics.CalcRMS(new double[] { 4, 8 }));
             Assert.Equal(0.0, Statistics.CalcRMS(new float[0]));
+
+            // Totals beyond Int32.MaxValue do not wrap.
+            ushort[] pixels = Enumerable.Repeat((ushort)5000, 1000000).ToArray();
+            ushort[,] image = new ushort[1000, 1000];
+            Buffer.BlockCopy(pixels, 0, image, 0, 2000000);
+            Assert.Equal(5000, new Statistics(image, 1).Avg);
+            Assert.Equal(5000, new Statistics(pixels, 1).Avg);
+            int[,] big = { { int.MaxValue, int.MaxValue } };
+            Assert.Equal(int.MaxValue, new Statistics(big, 1).Avg);
+            Assert.Equal(int.MaxValue, Statistics.CalcAvg(big));
+            Assert.Equal(int.MaxValue, new Statistics(new[] { int.MaxValue, int.MaxValue }, 1).Avg);
         }
     }
 }

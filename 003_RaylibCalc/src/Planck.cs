@@ -471,9 +471,9 @@ namespace Raylib.Calc
 
 			for(int n = 0; n < waveLengthSteps; n++)
 			{
-				// The return value is ignored. A shifted wavelength outside the table leaves y at
-				// 0, so that sample adds nothing.
-				InterpolY(wl+lambdaShift, ref y, ar);
+				// The return value is ignored. The shift in nm is converted to µm; a shifted
+				// wavelength outside the table leaves y at 0, so that sample adds nothing.
+				InterpolY(wl+lambdaShift/1000.0, ref y, ar);
 				// Planck's law with c2 in µm·K, so wl is in µm and temp in °C is converted to
 				// kelvin by adding t0.
 				fw = y / ( Math.Pow(wl, 5.0) * ( Math.Exp(c2/(wl*(temp+t0)))-1.0 ) );
@@ -536,9 +536,9 @@ namespace Raylib.Calc
 			curW = lambdaOn;
 			for(int n = 0; n < waveLengthSteps; n++)
 			{
-				// The shift is added unchanged to the sample wavelength before the lookup.
-				// Out-of-table samples contribute 0.
-				InterpolTrans(curW+filterShift, ref trans, st);
+				// The shift in nm is converted to µm and added to the sample wavelength before the
+				// lookup. Out-of-table samples contribute 0.
+				InterpolTrans(curW+filterShift/1000.0, ref trans, st);
 
 				// Each term is rounded to single precision before it is summed.
 				fw = (float)(trans / (Math.Pow (curW, 5.0) * (Math.Exp (c2 / (curW * (temp + t0))) - 1.0)));
@@ -581,8 +581,8 @@ namespace Raylib.Calc
 			{
 				// The filter and detector are shifted independently. A sample outside either table
 				// contributes 0 because the product then contains a zero.
-				InterpolTrans(curW+filterShift, ref trans, st);
-				InterpolTrans(curW+filterShift2, ref dtrans, det);
+				InterpolTrans(curW+filterShift/1000.0, ref trans, st);
+				InterpolTrans(curW+filterShift2/1000.0, ref dtrans, det);
 
 				// Each term is rounded to single precision before it is summed.
 				fw = (float)(trans*dtrans / (Math.Pow (curW, 5.0) * (Math.Exp (c2 / (curW * (temp + t0))) - 1.0)));

@@ -95,6 +95,8 @@ namespace Raylib.Calc
             items.Clear();
             string str = null;
 
+            // The reader is closed as well when a line does not parse.
+            using (sr)
             while ((str = sr.ReadLine()) != null)
             {
                 if (str != "")

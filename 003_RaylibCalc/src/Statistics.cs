@@ -169,9 +169,8 @@ namespace Raylib.Calc
 		/// <returns>average value</returns>
 		public static double CalcCenterAvg( short[,] Data, int CenterBlockSize )
 		{
-			// Sums into an int. In an unchecked context, a total above Int32.MaxValue wraps
-			// instead of throwing.
-			int				Sum=0;
+			// Sums into a long, so large blocks do not wrap.
+			long				Sum=0;
 			// The block edge is always odd, 2*(size/2)+1. Example: size 4 gives a 5×5 block of 25
 			// values, and size 5 also gives 5×5.
 			int				HalfCenterBlock = CenterBlockSize/2;
@@ -197,7 +196,7 @@ namespace Raylib.Calc
 		/// <returns>average</returns>
 		public static double CalcAvg( short[,] Data )
 		{
-			int Sum=0;
+			long Sum=0;
 			for ( int i=0; i<=Data.GetUpperBound(1); i++ )
 			{
 				for ( int j=0; j<=Data.GetUpperBound(0); j++ )
@@ -214,7 +213,7 @@ namespace Raylib.Calc
 		/// <returns>average</returns>
 		public static double CalcAvg( short[] Data )
 		{
-			int Sum=0;
+			long Sum=0;
 			for ( int i=0; i<Data.Length; i++ ) Sum += Data[i];
 
 			return (double)Sum / (double)Data.Length;
@@ -233,7 +232,7 @@ namespace Raylib.Calc
 			// Int32.MinValue with Avg NaN.
 			int MinV = Int32.MaxValue;
 			int MaxV = Int32.MinValue;
-			int Sum=0;
+			long Sum=0;
 			for ( int i=0; i<=Data.GetUpperBound(1); i++ )
 			{
 				for ( int j=0; j<=Data.GetUpperBound(0); j++ )
@@ -297,7 +296,7 @@ namespace Raylib.Calc
 		/// <returns>average value</returns>
 		public static double CalcCenterAvg( ushort[,] Data, int CenterBlockSize )
 		{
-			int				Sum=0;
+			long				Sum=0;
 			int				HalfCenterBlock = CenterBlockSize/2;
 			int				XCenter = (Data.GetUpperBound(0)+1) / 2;
 			int				YCenter = (Data.GetUpperBound(1)+1) / 2;			
@@ -317,7 +316,7 @@ namespace Raylib.Calc
 		/// <returns>average</returns>
 		public static double CalcAvg( ushort[,] Data )
 		{
-			int Sum=0;
+			long Sum=0;
 			for ( int i=0; i<=Data.GetUpperBound(1); i++ )
 			{
 				for ( int j=0; j<=Data.GetUpperBound(0); j++ )
@@ -333,7 +332,7 @@ namespace Raylib.Calc
 		/// <returns>average</returns>
 		public static double CalcAvg( ushort[] Data )
 		{
-			int Sum=0;
+			long Sum=0;
 			for ( int i=0; i<Data.Length; i++ ) Sum += Data[i];
 
 			return (double)Sum / (double)Data.Length;
@@ -352,7 +351,7 @@ namespace Raylib.Calc
 			// the int extremes.
 			Min = Int32.MaxValue;
 			Max = Int32.MinValue;
-			int Sum=0;
+			long Sum=0;
 			for ( int i=0; i<=Data.GetUpperBound(1); i++ )
 			{
 				for ( int j=0; j<=Data.GetUpperBound(0); j++ )
@@ -430,7 +429,7 @@ namespace Raylib.Calc
 			// correctly.
 			Min = Int32.MaxValue;
 			Max = Int32.MinValue;
-			int Sum=0;
+			long Sum=0;
 
 			for ( int i=0; i<Data.Length; i++ )
 			{
@@ -487,11 +486,10 @@ namespace Raylib.Calc
 		/// calculate the sum of 2D values
 		/// </summary>
 		/// <param name="Data">values</param>
-		public static int Sum( int[,] Data )
+		public static long Sum( int[,] Data )
 		{
-			// Sums in int, and CalcAvg inherits this int sum. In an unchecked context a total
-			// beyond Int32.MaxValue wraps.
-			int Sum=0;
+			// Sums in long, and CalcAvg uses this sum, so large totals do not wrap.
+			long Sum=0;
 			for ( int i=0; i<=Data.GetUpperBound(1); i++ )
 			{
 				for ( int j=0; j<=Data.GetUpperBound(0); j++ )
@@ -520,7 +518,7 @@ namespace Raylib.Calc
 		{
 			Min = Int32.MaxValue;
 			Max = Int32.MinValue;
-			int Sum=0;
+			long Sum=0;
 			for ( int i=0; i<=Data.GetUpperBound(1); i++ )
 			{
 				for ( int j=0; j<=Data.GetUpperBound(0); j++ )
@@ -594,7 +592,7 @@ namespace Raylib.Calc
 		{
 			Min = Int32.MaxValue;
 			Max = Int32.MinValue;
-			int Sum=0;
+			long Sum=0;
 
 			for ( int i=0; i<Data.Length; i++ )
 			{
