@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.Threading;
@@ -192,7 +193,7 @@ public class LogFile : ILog {
     		DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() +
     		"\r\n   Exception:" + Exception.Message +
     		"\r\n       Source:" + Exception.Source +
-    		"\r\n       Data:" + Exception.Data +
+    		"\r\n       Data:" + String.Join ( ", ", Exception.Data.Keys.Cast<Object> ( ).Select ( k => k + "=" + Exception.Data[k] ).ToArray ( ) ) +
     		"\r\n       TargetSite:" ;
     if ( Exception.TargetSite == null ) Result = Result + "null" ;
     else Result = Result + Exception.TargetSite.ToString ( ) ;
