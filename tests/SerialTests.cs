@@ -144,11 +144,8 @@ namespace Raylib.Tests
             listen.IsBackground = true;
             listen.Start();
             string log = Path.GetTempFileName();
-            using (Mi3Thermometer mi = new Mi3Thermometer(log, Mi3Thermometer.MI3InterfaceKind.Ethernet))
+            using (Mi3Thermometer mi = OnListener(silent, log))
             {
-                mi.ShowMsgBoxExceptions = false;
-                mi.IPAddress = "127.0.0.1";
-                mi.Port = ((IPEndPoint)silent.LocalEndpoint).Port.ToString();
                 mi.ReceiveWithoutEvent = polling;
                 mi.RetryCount = 2;
                 mi.Open = true;
@@ -160,6 +157,18 @@ namespace Raylib.Tests
             File.Delete(log);
             Assert.True(BoxStandIn.PumpUntil(() => { lock (received) return received.Count >= 2; }));
             Assert.Equal(new[] { "?XU", "?XU" }, received);
+        }
+
+        /// <summary>
+        /// A thermometer over TCP to a test's own listener instead of the stand-in.
+        /// </summary>
+        private static Mi3Thermometer OnListener(TcpListener listener, string log)
+        {
+            Mi3Thermometer mi = new Mi3Thermometer(log, Mi3Thermometer.MI3InterfaceKind.Ethernet);
+            mi.ShowMsgBoxExceptions = false;
+            mi.IPAddress = "127.0.0.1";
+            mi.Port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+            return mi;
         }
 
         [Fact]
@@ -182,11 +191,8 @@ namespace Raylib.Tests
             boxes.IsBackground = true;
             boxes.Start();
             string log = Path.GetTempFileName();
-            using (Mi3Thermometer mi = new Mi3Thermometer(log, Mi3Thermometer.MI3InterfaceKind.Ethernet))
+            using (Mi3Thermometer mi = OnListener(bus, log))
             {
-                mi.ShowMsgBoxExceptions = false;
-                mi.IPAddress = "127.0.0.1";
-                mi.Port = ((IPEndPoint)bus.LocalEndpoint).Port.ToString();
                 mi.Address = 1;
                 mi.Open = true;
                 Assert.Equal("MI3", mi.UnitIdentifier);
