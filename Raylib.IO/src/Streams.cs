@@ -444,16 +444,16 @@ namespace Raylib.IO
                 if (inputtext != "")
                 {
                     Rows = 1;
-                    bool M = false;
+                    bool inToken = false;
                     for (int I = 0; I < inputtext.Length; I++)
                     {
                         // Any character at or below space, including tab, counts as a separator;
                         // Cols counts each switch from separator to non-separator.
-                        bool EE=inputtext[I] > ' ';
-                        if (EE!=M)
+                        bool isTokenChar=inputtext[I] > ' ';
+                        if (isTokenChar!=inToken)
                         {
-                            M=EE;
-                            if (EE) 
+                            inToken=isTokenChar;
+                            if (isTokenChar) 
                                 Cols++;
                         }
                     }
@@ -557,13 +557,11 @@ namespace Raylib.IO
         public static float[,] READPRNtoFloat(string FileName)
         {
             int Cols, Rows;
-            // The out arguments are passed as (Rows, Cols) into parameters named (Cols, Rows), so
-            // Rows here holds the column count and Cols the row count.
-            if (!READPRNgetDimensions(FileName, out Rows, out Cols))
+            if (!READPRNgetDimensions(FileName, out Cols, out Rows))
                 return null;
-            // The array is therefore [columns, rows], matching the fillers that take the first
-            // index along a line and the second per line.
-            float[,] Result = new float[Rows, Cols];
+            // The array is [columns, rows], matching the fillers that take the first index along
+            // a line and the second per line.
+            float[,] Result = new float[Cols, Rows];
             try
             {
                 // Any parse or short-file failure in the filler becomes a null result here.
@@ -643,9 +641,9 @@ namespace Raylib.IO
         public static double[,] READPRNtoDouble(string FileName)
         {
             int Cols, Rows;
-            if (!READPRNgetDimensions(FileName, out Rows, out Cols))
+            if (!READPRNgetDimensions(FileName, out Cols, out Rows))
                 return null;
-            double[,] Result = new double[Rows, Cols];
+            double[,] Result = new double[Cols, Rows];
             try
             {
                 READPRNtoDouble(FileName, Result);
@@ -695,13 +693,10 @@ namespace Raylib.IO
         /// </summary>
         public static int[,] READPRNtoInt(string FileName)
         {
-            // This reader is not used; it is closed at once so the file is not held open.
-            StreamReader fil = new StreamReader(FileName);
-            fil.Close();
             int Cols, Rows;
-            if (!READPRNgetDimensions(FileName, out Rows, out Cols))
+            if (!READPRNgetDimensions(FileName, out Cols, out Rows))
                 return null;
-            int[,] Result = new int[Rows, Cols];
+            int[,] Result = new int[Cols, Rows];
             try
             {
                 READPRNtoInt(FileName, Result);
@@ -750,12 +745,10 @@ namespace Raylib.IO
         /// </summary>
         public static uint[,] READPRNtoUint(string FileName)
         {
-            StreamReader fil = new StreamReader(FileName);
-            fil.Close();
             int Cols, Rows;
-            if (!READPRNgetDimensions(FileName, out Rows, out Cols))
+            if (!READPRNgetDimensions(FileName, out Cols, out Rows))
                 return null;
-            uint[,] Result = new uint[Rows, Cols];
+            uint[,] Result = new uint[Cols, Rows];
             try
             {
                 READPRNtoUint(FileName, Result);
@@ -804,12 +797,10 @@ namespace Raylib.IO
         /// </summary>
         public static short[,] READPRNtoShort(string FileName)
         {
-            StreamReader fil = new StreamReader(FileName);
-            fil.Close();
             int Cols, Rows;
-            if (!READPRNgetDimensions(FileName, out Rows, out Cols))
+            if (!READPRNgetDimensions(FileName, out Cols, out Rows))
                 return null;
-            short[,] Result = new short[Rows, Cols];
+            short[,] Result = new short[Cols, Rows];
             try
             {
                 READPRNtoShort(FileName, Result);
@@ -858,12 +849,10 @@ namespace Raylib.IO
         /// </summary>
         public static ushort[,] READPRNtoUshort(string FileName)
         {
-            StreamReader fil = new StreamReader(FileName);
-            fil.Close();
             int Cols, Rows;
-            if (!READPRNgetDimensions(FileName, out Rows, out Cols))
+            if (!READPRNgetDimensions(FileName, out Cols, out Rows))
                 return null;
-            ushort[,] Result = new ushort[Rows, Cols];
+            ushort[,] Result = new ushort[Cols, Rows];
             try
             {
                 READPRNtoUshort(FileName, Result);
