@@ -5,9 +5,9 @@ namespace Raylib.IO
 	/// </summary>
 	public enum ByteSize : byte
 	{
-		FiveBits = (byte)5,
-		SixBits = (byte)6,
-		SevenBits = (byte)7,
-		EightBits = (byte)8,
+		FiveBits = 5,
+		SixBits = 6,
+		SevenBits = 7,
+		EightBits = 8,
 	}
 }

@@ -12,7 +12,7 @@ namespace Raylib.IO
 		public ushort PacketLength;
 		public ushort PacketVersion;
 		public uint ServiceMask;
-		public uint Reservedi;
+		public uint Reserved1;
 		public uint MaxTxQue;
 		public uint MaxRxQue;
 		public uint MaxBaud;

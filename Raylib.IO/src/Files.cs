@@ -109,12 +109,12 @@ namespace Raylib.IO
         {
             totalBytes = 0;
             freeBytes = 0;            
-            long freebytesforuser = 0;            
+            long totalFreeBytes = 0;            
             try
             {
                 // The second native argument is the space free to the calling user and goes into
                 // freeBytes. The fourth is the whole free space on the volume and is dropped.
-                GetDiskFreeSpaceEx(shareName, ref freeBytes, ref totalBytes, ref freebytesforuser);
+                GetDiskFreeSpaceEx(shareName, ref freeBytes, ref totalBytes, ref totalFreeBytes);
             }
             catch (Exception) { }
         }
@@ -128,8 +128,7 @@ namespace Raylib.IO
         {
             // Creates every missing parent as well. If the folder already exists it returns it
             // without an error.
-            DirectoryInfo di = Directory.CreateDirectory(Path);
-            return di;
+            return Directory.CreateDirectory(Path);
         }
 
         /// <summary>

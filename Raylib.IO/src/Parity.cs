@@ -5,10 +5,10 @@ namespace Raylib.IO
 	/// </summary>
 	public enum Parity : byte
 	{
-		None = (byte)0,
-		Odd = (byte)1,
-		Even = (byte)2,
-		Mark = (byte)3,
-		Space = (byte)4,
+		None = 0,
+		Odd = 1,
+		Even = 2,
+		Mark = 3,
+		Space = 4,
 	}
 }

@@ -36,7 +36,7 @@ namespace Raylib.IO {
       }
 
     public static void Save ( string key, string valueName, int value ) {
-      Registry.SetValue ( key, valueName, (int) value );
+      Registry.SetValue ( key, valueName, value );
       }
     public static int Load ( string key, string valueName, int defaultValue ) {
       object aValue = Registry.GetValue ( key, valueName, defaultValue ) ;
@@ -75,8 +75,7 @@ namespace Raylib.IO {
         // Points and commas are turned into the current decimal separator so values written
         // under a point- or comma-decimal culture can be read under another.
         s = s.Replace (".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ).Replace (",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) ;
-        double d = Convert.ToDouble ( s );
-        return ( d );
+        return ( Convert.ToDouble ( s ) );
         }
       return ( defaultValue );
       }

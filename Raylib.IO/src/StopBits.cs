@@ -5,8 +5,8 @@ namespace Raylib.IO
 	/// </summary>
 	public enum StopBits : byte
 	{
-		One = (byte)0,
-		OneAndHalf = (byte)1,
-		Two = (byte)2,
+		One = 0,
+		OneAndHalf = 1,
+		Two = 2,
 	}
 }
