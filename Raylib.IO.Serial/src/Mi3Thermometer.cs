@@ -343,7 +343,7 @@ public class Mi3Thermometer : System.ComponentModel.Component
             
 			if (c != '\r' && c != '\n')
 			    {
-					Frame.Append((char)c);
+					Frame.Append(c);
 				}			
 
         }
@@ -615,7 +615,7 @@ public class Mi3Thermometer : System.ComponentModel.Component
 		// because the loop condition does.
 		string  [] anstring = new string[Math.Max(retryCount, 0)];
 		RecStatus [] anstate = new RecStatus[Math.Max(retryCount, 0)];
-		string  victim = "";
+		string  line = "";
 					
 		answer = "";
 		
@@ -634,17 +634,17 @@ public class Mi3Thermometer : System.ComponentModel.Component
 				miSocket.ReadTimeout = timeoutTime;
 				try
 				{
-					victim = miSocket.ReadLine();
+					line = miSocket.ReadLine();
 					// An empty line leaves recStatus at Waiting, which uses up the attempt and
 					// causes a resend. If every attempt reads an empty line, the method ends
 					// without an exception.
-					if (victim != "")
+					if (line != "")
 					{
-						answer = victim;
+						answer = line;
 						
-						for(i = 0; i < victim.Length; i++)
+						for(i = 0; i < line.Length; i++)
 						{
-							rxBuff.Add(victim[i]);
+							rxBuff.Add(line[i]);
 						}
 						// ReadLine returns the line without its terminator. CR LF is added back so
 						// CheckAnswerFrame sees a complete line.
@@ -666,7 +666,7 @@ public class Mi3Thermometer : System.ComponentModel.Component
 					recStatus = RecStatus.Timeout;
 				}
 
-				anstring[retryCounter] = victim;
+				anstring[retryCounter] = line;
 				anstate[retryCounter] = recStatus;
 
 				retryCounter++;
@@ -2283,14 +2283,14 @@ public class Mi3Thermometer : System.ComponentModel.Component
         }
         set
         {
-            // Ethernet maps to 5, ProfiNet to 6 and EthernetIP to 7. Any other value sends CM=-1.
+            // Ethernet, ProfiNet and EthernetIP are sent as their numbers. Any other value sends CM=-1.
             int kind = -1;
             if (value == MiCommunicationModule.Ethernet)
-                kind = 5;
+                kind = (int)MiCommunicationModule.Ethernet;
             else if (value == MiCommunicationModule.ProfiNet)
-                kind = 6;
+                kind = (int)MiCommunicationModule.ProfiNet;
             else if (value == MiCommunicationModule.EthernetIP)
-                kind = 7;
+                kind = (int)MiCommunicationModule.EthernetIP;
 
             cmdLetter = "CM";
             this.SendCmd(String.Format("CM={0}", kind));
@@ -3433,7 +3433,6 @@ public class Mi3Thermometer : System.ComponentModel.Component
             // Only the cached field changes. IPSocket.ConnectStr keeps the previous address until
             // IPAddress or Port is assigned, so the current connection is not moved.
             _IpAddress = value;
-            comSocket.IsOpen();
         }
     }
 
