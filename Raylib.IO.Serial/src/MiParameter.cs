@@ -380,8 +380,8 @@ namespace Raylib.IO.Serial
             // Verify80 starting at index 0. A value that does not parse, or more values than
             // Verify80 holds, raises MiAnswerErrorException. The values stored before the failure
             // remain.
-            string ccc = frame.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            string tmp = ccc.Substring(4);
+            string ss = frame.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            string tmp = ss.Substring(4);
             string[] tmpArray = tmp.Split(' ');
             int idx = heads.IndexOf(headAddr);
             for(int i=0; i < tmpArray.GetLength(0); i++)
@@ -401,8 +401,8 @@ namespace Raylib.IO.Serial
         {
             // This has the same layout as CFHT but fills Verify23. A double space produces an
             // empty entry, which fails to parse and raises MiAnswerErrorException.
-            string ccc = frame.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            string tmp = ccc.Substring(4);
+            string ss = frame.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            string tmp = ss.Substring(4);
             string[] tmpArray = tmp.Split(' ');
             int idx = heads.IndexOf(headAddr);
             for (int i = 0; i < tmpArray.GetLength(0); i++)
@@ -1368,7 +1368,7 @@ namespace Raylib.IO.Serial
             // The raw text is stored before conversion, so firmwareRevisionString is set even when
             // the numeric parse fails and raises MiAnswerErrorException. It holds the local
             // separator, for example "2,03" on a comma culture.
-            ss = ss.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator.ToString ());
+            ss = ss.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
             try
             {
                 box.firmwareRevisionString = ss;
