@@ -116,7 +116,7 @@ namespace Raylib.Calc
             interval = (max - min) / (histogram.Length - 1);
             for (int I = 0; I < histogram.Length; I++)
             {
-                histogram[I] = (Single)0;
+                histogram[I] = 0;
             }
 
             int maxHistogramm = histogram.Length - 1;

@@ -26,7 +26,7 @@ namespace Raylib.Calc
             // A length mismatch throws; empty input gives n = 0 and both properties then divide
             // zero by zero.
             if (xs.Length != ys.Length) throw (new System.ArgumentException("xs and ys list not same size in Slope"));
-            n = (double)xs.Length;
+            n = xs.Length;
 
             for (int I = 0; I < xs.Length; I++)
             {

@@ -23,7 +23,7 @@ namespace Raylib.Calc
         }
         public MinMaxAvg(float[] xs)
         {
-            calculate((float[])xs);
+            calculate(xs);
         }
 
         public MinMaxAvg(float[,] xs)
@@ -33,7 +33,7 @@ namespace Raylib.Calc
 
         public MinMaxAvg(double[] xs)
         {
-            calculate((double[])xs);
+            calculate(xs);
         }
 
         public MinMaxAvg(double[,] xs)
@@ -65,15 +65,13 @@ namespace Raylib.Calc
 
             foreach (float val in xs)
             {
-                float val2 = (float)val;
-
-                Min = Math.Min(val2, Min);
-                Max = Math.Max(val2, Max);
-                sum += val2;
+                Min = Math.Min(val, Min);
+                Max = Math.Max(val, Max);
+                sum += val;
                 count++;
             }
 
-            Avg = (float)sum / (float)count;
+            Avg = sum / (float)count;
         }
 
         /// <summary>
@@ -90,15 +88,13 @@ namespace Raylib.Calc
 
             foreach (float val in xs)
             {
-                float val2 = (float)val;
-
-                Min = Math.Min(val2, Min);
-                Max = Math.Max(val2, Max);
-                sum += val2;
+                Min = Math.Min(val, Min);
+                Max = Math.Max(val, Max);
+                sum += val;
                 count++;
             }
 
-            Avg = (float)sum / (float)count;
+            Avg = sum / (float)count;
         }
 
         #endregion
@@ -118,11 +114,9 @@ namespace Raylib.Calc
 
             foreach (double val in xs)
             {
-                double val2 = (double)val;
-
-                Min2 = Math.Min(val2, Min2);
-                Max2 = Math.Max(val2, Max2);
-                sum += val2;
+                Min2 = Math.Min(val, Min2);
+                Max2 = Math.Max(val, Max2);
+                sum += val;
                 count++;
             }
 
@@ -143,11 +137,9 @@ namespace Raylib.Calc
 
             foreach (double val in xs)
             {
-                double val2 = (double)val;
-
-                Min2 = Math.Min(val2, Min2);
-                Max2 = Math.Max(val2, Max2);
-                sum += val2;
+                Min2 = Math.Min(val, Min2);
+                Max2 = Math.Max(val, Max2);
+                sum += val;
                 count++;
             }
 

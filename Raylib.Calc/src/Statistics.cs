@@ -141,8 +141,8 @@ namespace Raylib.Calc
 		{
 			// This is a symmetric band of SigmaFact standard deviations around the average.
 			// Example: Avg 100, StdDev 5, factor 3 gives 85..115 and DeltaLimit 30.
-			MinLimit = (double)( Avg - SigmaFact * StdDev );
-			MaxLimit = (double)( Avg + SigmaFact * StdDev );
+			MinLimit = Avg - SigmaFact * StdDev;
+			MaxLimit = Avg + SigmaFact * StdDev;
 			DeltaLimit = MaxLimit - MinLimit;
 		}
 
@@ -618,7 +618,7 @@ namespace Raylib.Calc
 				double diff = (double)Data[i] - Avg;
 				// Uses the population formula like the 2D version; an empty array gives NaN from
 				// 0/0.
-				Sum += (double)diff*(double)diff;
+				Sum += diff*diff;
 			}
 			return Math.Sqrt( Sum / (double)Data.Length );
 		}
@@ -861,7 +861,7 @@ namespace Raylib.Calc
 			{
 				for ( int j=0; j<=Data.GetUpperBound(0); j++ )
 				{
-					double diff = (double)Data[j,i] - Avg;
+					double diff = Data[j,i] - Avg;
 					Sum += diff*diff;
 				}
 			}
