@@ -554,7 +554,7 @@ namespace Raylib.Calc
 		/// mit Verschiedung ggü. Lambda-Achse (für Filter)
 		/// </summary>
 		/// <param name="filterShift">Shift der Filterkurve in nm</param>
-		/// <param name="filterShift2">Shift der Detektorkurve in nm</param>
+		/// <param name="detectorShift">Shift der Detektorkurve in nm</param>
 		/// <param name="lambdaOn">Startwellenlänge in µm</param>
 		/// <param name="lambdaOff">Endwellenlänge in µm</param>
 		/// <param name="temp">Temperatur in °C</param>
@@ -564,7 +564,7 @@ namespace Raylib.Calc
 		/// <returns>PlanckWert</returns>
 		public static double Planck_Det(				// Planck calc with shifted wavelength points for filter and detector
 			double filterShift,							// Shift of the filter curve in [nm]
-			double filterShift2,						// Shift of the detector curve in [nm]
+			double detectorShift,						// Shift of the detector curve in [nm]
 			double lambdaOn,							// lambda on in µm
 			double lambdaOff,							// lambda off in µm
 			double temp,								// temperature in grad Celsius
@@ -582,7 +582,7 @@ namespace Raylib.Calc
 				// The filter and detector are shifted independently. A sample outside either table
 				// contributes 0 because the product then contains a zero.
 				InterpolTrans(curW+filterShift/1000.0, ref trans, st);
-				InterpolTrans(curW+filterShift2/1000.0, ref dtrans, det);
+				InterpolTrans(curW+detectorShift/1000.0, ref dtrans, det);
 
 				// Each term is rounded to single precision before it is summed.
 				fw = (float)(trans*dtrans / (Math.Pow (curW, 5.0) * (Math.Exp (c2 / (curW * (temp + t0))) - 1.0)));

@@ -105,12 +105,12 @@ namespace Raylib.Calc
                     // written in either style parse; thousands separators are not supported.
                     str = str.Replace(".", System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
                     str = str.Replace(",", System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-                    // This local array shadows the items field; each line needs at least two tab-
-                    // or space-separated numbers, or indexing or conversion throws.
-                    string[] items = str.Split(splitStrings, StringSplitOptions.RemoveEmptyEntries);
+                    // Each line needs at least two tab- or space-separated numbers, or indexing or
+                    // conversion throws.
+                    string[] fields = str.Split(splitStrings, StringSplitOptions.RemoveEmptyEntries);
 
-                    Single nm = Convert.ToSingle(items[0]);
-                    Single transmissivity = Convert.ToSingle(items[1]);
+                    Single nm = Convert.ToSingle(fields[0]);
+                    Single transmissivity = Convert.ToSingle(fields[1]);
                     // Negative transmissivity is clamped to zero.
                     if (transmissivity < 0) transmissivity = 0;
                     this.Add(nm, transmissivity);
